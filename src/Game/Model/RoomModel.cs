@@ -1,3 +1,5 @@
+namespace Game.Model;
+
 /// <summary>
 /// Row data for one entry in the room list.
 /// </summary>

@@ -1,4 +1,5 @@
 using UnityEngine;
+namespace Game.View;
 
 public class ButtonData : MonoBehaviour {
 

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class GameConstants {
+public class kw {
 
 	public static string star = "Star";
 	public static string isFirst = "isFirst";

@@ -1,0 +1,152 @@
+// Stand-in for the Unity engine's 2D physics: box and circle colliders, triggers and solid contacts, no forces.
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public class Collider2D : Behaviour
+	{
+		public bool isTrigger;
+		internal virtual Vector2 half { get { return Vector2.zero; } }
+	}
+
+	public class BoxCollider2D : Collider2D
+	{
+		public Vector2 size = new Vector2(1, 1);
+		internal override Vector2 half { get { return size * .5f; } }
+	}
+
+	public class CircleCollider2D : Collider2D
+	{
+		public float radius = .5f;
+		internal override Vector2 half { get { return new Vector2(radius, radius); } }
+	}
+
+	public class Rigidbody2D : Component
+	{
+		public bool isKinematic;
+		public Vector2 force;
+		public void AddForce(Vector2 f) { force += f; }
+	}
+
+	public class Collision2D
+	{
+		public Collider2D collider;
+		public GameObject gameObject { get { return collider.gameObject; } }
+		public Transform transform { get { return collider.transform; } }
+	}
+
+	/// <summary>
+	/// Colliders touch when their boxes overlap; a pair counts only when one of them has a Rigidbody2D.
+	/// A moving non-kinematic body that runs into a solid it did not touch at the last step goes back.
+	/// </summary>
+	internal static class Physics2D
+	{
+		static Dictionary<Collider2D, Vector3> last = new Dictionary<Collider2D, Vector3>();
+		static HashSet<(Collider2D, Collider2D)> triggers = new HashSet<(Collider2D, Collider2D)>();
+		static HashSet<(Collider2D, Collider2D)> contacts = new HashSet<(Collider2D, Collider2D)>();
+
+		internal static void clear()
+		{
+			last.Clear();
+			triggers.Clear();
+			contacts.Clear();
+		}
+
+		static bool overlap(Collider2D a, Vector3 pa, Collider2D b, Vector3 pb)
+		{
+			Vector2 ha = a.half, hb = b.half;
+			return pa.x - ha.x < pb.x + hb.x && pb.x - hb.x < pa.x + ha.x
+				&& pa.y - ha.y < pb.y + hb.y && pb.y - hb.y < pa.y + ha.y;
+		}
+
+		static Vector3 start(Collider2D c)
+		{
+			Vector3 p;
+			return last.TryGetValue(c, out p) ? p : c.transform.position;
+		}
+
+		static void message(Collider2D c, string name, object arg)
+		{
+			if (c.gameObject.activeInHierarchy)
+			{
+				Host.Send(c.gameObject, name, arg);
+			}
+		}
+
+		internal static void step()
+		{
+			List<Collider2D> all = Host.objects.Where(x => x.activeInHierarchy)
+				.SelectMany(x => x.components.OfType<Collider2D>()).Where(x => x.enabled).ToList();
+			List<Collider2D> bodies = all.Where(x => x.GetComponent<Rigidbody2D>() != null).ToList();
+
+			HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
+			foreach (Collider2D a in bodies)
+			{
+				Rigidbody2D body = a.GetComponent<Rigidbody2D>();
+				Vector3 from = start(a);
+				if (a.isTrigger || body.isKinematic || from == a.transform.position)
+				{
+					continue;
+				}
+				List<Collider2D> hit = all.Where(b => b != a && !b.isTrigger && b.gameObject != a.gameObject
+					&& overlap(a, a.transform.position, b, b.transform.position) && !overlap(a, from, b, start(b))).ToList();
+				if (hit.Count == 0)
+				{
+					continue;
+				}
+				a.transform.position = from;
+				foreach (Collider2D b in hit)
+				{
+					bool first = !contacts.Contains((a, b));
+					touching.Add((a, b));
+					if (first)
+					{
+						message(a, "OnCollisionEnter2D", new Collision2D { collider = b });
+						message(b, "OnCollisionEnter2D", new Collision2D { collider = a });
+					}
+					message(a, "OnCollisionStay2D", new Collision2D { collider = b });
+					message(b, "OnCollisionStay2D", new Collision2D { collider = a });
+				}
+			}
+			contacts = touching;
+
+			HashSet<(Collider2D, Collider2D)> now = new HashSet<(Collider2D, Collider2D)>();
+			foreach (Collider2D a in bodies)
+			{
+				foreach (Collider2D b in all)
+				{
+					if (b == a || b.gameObject == a.gameObject || !a.isTrigger && !b.isTrigger || now.Contains((b, a)))
+					{
+						continue;
+					}
+					if (a.gameObject.activeInHierarchy && b.gameObject.activeInHierarchy
+						&& overlap(a, a.transform.position, b, b.transform.position))
+					{
+						now.Add((a, b));
+					}
+				}
+			}
+			foreach ((Collider2D a, Collider2D b) in now)
+			{
+				if (!triggers.Contains((a, b)) && !triggers.Contains((b, a)))
+				{
+					message(a, "OnTriggerEnter2D", b);
+					message(b, "OnTriggerEnter2D", a);
+				}
+				message(a, "OnTriggerStay2D", b);
+				message(b, "OnTriggerStay2D", a);
+			}
+			foreach ((Collider2D a, Collider2D b) in triggers)
+			{
+				if (!now.Contains((a, b)) && !now.Contains((b, a)) && a.gameObject.activeInHierarchy && b.gameObject.activeInHierarchy)
+				{
+					message(a, "OnTriggerExit2D", b);
+					message(b, "OnTriggerExit2D", a);
+				}
+			}
+			triggers = now;
+			last = all.ToDictionary(x => x, x => x.transform.position);
+		}
+	}
+}
