@@ -129,6 +129,15 @@ public static class Scenes
 		return cam;
 	}
 
+	/// <summary>A screen's script on "Script" beside the common parts, and its canvas.</summary>
+	static T screen<T>(out Transform canvas) where T : MonoBehaviour, new()
+	{
+		GameObject script = obj("Script");
+		common(script);
+		canvas = obj("Canvas").transform;
+		return script.AddComponent<T>();
+	}
+
 	/// <summary>A dialog as MenuInGame.showDialog reads it: child 0 holds the message, OK and Cancel.</summary>
 	static GameObject dialog(Transform canvas)
 	{
@@ -145,10 +154,8 @@ public static class Scenes
 
 	static void home()
 	{
-		GameObject script = obj("Script");
-		common(script);
-		Home h = script.AddComponent<Home>();
-		Transform canvas = obj("Canvas").transform;
+		Transform canvas;
+		Home h = screen<Home>(out canvas);
 		h.sSoundOn = sprite("sound_on");
 		h.sSoundOff = sprite("sound_off");
 		h.sMusicOn = sprite("music_on");
@@ -170,10 +177,8 @@ public static class Scenes
 
 	static void menu()
 	{
-		GameObject script = obj("Script");
-		common(script);
-		Menu m = script.AddComponent<Menu>();
-		Transform canvas = obj("Canvas").transform;
+		Transform canvas;
+		Menu m = screen<Menu>(out canvas);
 		m.txtStar = text("txtStar", canvas);
 		m.sCampagn1 = sprite("campaign1");
 		m.sCampagn2 = sprite("campaign2");
@@ -307,11 +312,9 @@ public static class Scenes
 
 	static void roomList()
 	{
-		GameObject script = obj("Script");
-		common(script);
-		RoomListNetwork net = script.AddComponent<RoomListNetwork>();
-		RoomList list = script.AddComponent<RoomList>();
-		Transform canvas = obj("Canvas").transform;
+		Transform canvas;
+		RoomListNetwork net = screen<RoomListNetwork>(out canvas);
+		RoomList list = net.gameObject.AddComponent<RoomList>();
 		list.txtRegion = text("txtRegion", canvas);
 		list.pnRooms = obj("pnRooms", canvas);
 		for (int i = 0; i < 6; i++)
@@ -336,10 +339,8 @@ public static class Scenes
 
 	static void room()
 	{
-		GameObject script = obj("Script");
-		common(script);
-		Game.Screen.Room r = script.AddComponent<Game.Screen.Room>();
-		Transform canvas = obj("Canvas").transform;
+		Transform canvas;
+		Game.Screen.Room r = screen<Game.Screen.Room>(out canvas);
 		r.txtPlayers = text("txtPlayers", canvas);
 		r.imgColor = image("imgColor", canvas, Color.white);
 		for (int i = 0; i < Global.mPlayerColors.Length; i++)
@@ -353,10 +354,8 @@ public static class Scenes
 
 	static void store()
 	{
-		GameObject script = obj("Script");
-		common(script);
-		Store st = script.AddComponent<Store>();
-		Transform canvas = obj("Canvas").transform;
+		Transform canvas;
+		Store st = screen<Store>(out canvas);
 		st.txtStar = text("txtStar", canvas);
 		for (int i = 0; i < Global.SKU.Length; i++)
 		{
