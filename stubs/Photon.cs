@@ -331,9 +331,15 @@ public static class PhotonNetwork
 			session++;
 			post(() =>
 			{
+				bool wasInRoom = room != null;
 				drop();
 				Host.Log("connection lost");
 				Host.Broadcast("OnConnectionFail", DisconnectCause.TimeoutDisconnect);
+				// Leaving the room on a lost connection gives OnLeftRoom, as PUN's room clean-up does.
+				if (wasInRoom)
+				{
+					Host.Broadcast("OnLeftRoom");
+				}
 				Host.Broadcast("OnDisconnectedFromPhoton");
 			});
 		}

@@ -1,6 +1,6 @@
 using System.Linq;
-using Game.Controller;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>Jobs 22 to 25 and the online error paths, on the Photon stand-in.</summary>
@@ -62,7 +62,7 @@ public class OnlineTests : GameTest
 		Assert.Equal(PlayerPrefs.GetString(Global.KEY_PLAYER_NAME), PhotonNetwork.room.name);
 		Assert.Equal(0, PhotonNetwork.player.customProperties["pos"]);
 		Assert.Equal(3, PhotonNetwork.player.customProperties["color"]);
-		Assert.Equal(Global.mPlayerColors[3], find("imgColor").GetComponent<UnityEngine.UI.Image>().color);
+		Assert.Equal(Global.mPlayerColors[3], find("imgColor").GetComponent<Image>().color);
 		Assert.Equal("1. " + PhotonNetwork.playerName + " (master)", text("txtPlayers"));
 	}
 
@@ -80,8 +80,9 @@ public class OnlineTests : GameTest
 		click("btnColor5");
 		Assert.Equal(5, PhotonNetwork.player.customProperties["color"]);
 		Assert.Equal(5, PlayerPrefs.GetInt(Global.KEY_PLAYER_COLOR));
+		int seen = Host.log.Count;
 		click("btnStart");
-		Assert.True(logged("sound error"));
+		Assert.Contains("sound error", Host.log.Skip(seen));
 		Assert.True(PhotonNetwork.room.open);
 		click("btnBack");
 		Host.Frame();
@@ -116,11 +117,31 @@ public class OnlineTests : GameTest
 		GameObject other = Object.Instantiate(Resources.Load<GameObject>("MainPlayer"), new Vector3(2.5f, -2.5f, 0), Quaternion.identity) as GameObject;
 		other.transform.parent = GameObject.Find("Players").transform;
 		other.GetComponent<Animator>().SetInteger("State", 10);
-		System.Console.WriteLine(Program.Map());
 		key(KeyCode.RightArrow, .5f);
 		Assert.Equal("1/0", text("txtEnemy"));
 		Assert.Equal(1, PlayerPrefs.GetInt(Global.KEY_PLAYER_WIN));
 		Assert.False(other.activeInHierarchy);
+	}
+
+	[Fact]
+	public void bombsCarryTheirRangeADyingPlayerTurnsBlackAndAllDeadAllLose()
+	{
+		match();
+		Host.Frame();
+		Global.rangeFlame = 2;
+		player.transform.GetChild(0).gameObject.SetActive(false);
+		key(KeyCode.Space, .05f);
+		Assert.Equal(2, GameObject.Find("Bombs").transform.GetChild(0).GetComponent<PhotonView>().instantiationData[0]);
+		Host.Run(2);
+		Assert.Contains(ObjectPoolerManager.Instance.ExplosionPooler.PooledObjects, x => x.activeSelf && x.transform.position == new Vector3(3.5f, -2.5f, 0));
+		Assert.Equal(0, Global.bombCurrent);
+		Assert.Equal(10, Global.statePlayer);
+		Assert.Equal(Color.black, player.GetComponent<SpriteRenderer>().color);
+		Assert.Equal("0/1", text("txtEnemy"));
+		Assert.Equal(1, PlayerPrefs.GetInt(Global.KEY_PLAYER_LOSE));
+		Assert.Equal("LOSE", text("txtStatus"));
+		Host.Run(10);
+		Assert.True(dialog("ALL LOSE"));
 	}
 
 	[Fact]
@@ -160,5 +181,17 @@ public class OnlineTests : GameTest
 		click("btnOK");
 		Host.Run(.5f);
 		Assert.Equal("Home", Host.SceneName);
+	}
+
+	[Fact]
+	public void disconnectedInAMatchLeavesForTheListWhichCantReconnect()
+	{
+		match();
+		PhotonNetwork.SetReachable(false);
+		Host.Frame();
+		Assert.True(logged("connection lost"));
+		Assert.Equal("RoomList", Host.SceneName);
+		Host.Frame();
+		Assert.True(dialog("Can't reach the server"));
 	}
 }

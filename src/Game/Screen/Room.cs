@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 namespace Game.Screen
@@ -90,10 +89,6 @@ namespace Game.Screen
         //
         public void clickColor(int i)
         {
-            if (i < 0 || i >= Global.mPlayerColors.Length)
-            {
-                return;
-            }
             AudioManager.Instance.PlayClick();
             PlayerPrefs.SetInt(Global.KEY_PLAYER_COLOR, i);
             PhotonNetwork.player.SetCustomProperties(new Hashtable() { { "color", i } });
@@ -127,12 +122,6 @@ namespace Game.Screen
         void OnLeftRoom()
         {
             PhotonNetwork.LoadLevel("RoomList");
-        }
-
-        // A lost connection drops the room; the room list reconnects or shows its dialog.
-        void OnDisconnectedFromPhoton()
-        {
-            SceneManager.LoadScene("RoomList");
         }
     }
 }
