@@ -53,13 +53,15 @@ namespace UnityEngine
 		/// <summary>Takes an object built in a scene builder out of the scene: a template that never runs.</summary>
 		public static GameObject Asset(GameObject go)
 		{
-			foreach (Transform t in go.GetComponentsInChildren<Transform>().Concat(new[] { go.transform }))
+			List<GameObject> all = new List<GameObject>();
+			gather(go.transform, all);
+			foreach (GameObject g in all)
 			{
-				t.gameObject.asset = true;
-				objects.Remove(t.gameObject);
+				g.asset = true;
+				objects.Remove(g);
 				if (pending != null)
 				{
-					pending.Remove(t.gameObject);
+					pending.Remove(g);
 				}
 			}
 			return go;

@@ -52,7 +52,6 @@ namespace UnityEngine
 	public static class Time
 	{
 		public static float deltaTime { get { return Host.frameTime; } }
-		public static float time { get { return (float)Host.time; } }
 	}
 
 	/// <summary>An orthographic camera on a fixed 800 x 450 screen.</summary>
