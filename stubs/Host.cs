@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.ExceptionServices;
 
 namespace UnityEngine
 {
@@ -66,8 +65,6 @@ namespace UnityEngine
 			}
 			return go;
 		}
-
-		public static void AddResource(string name, Object obj) { resources[name] = obj; }
 
 		public static void Load(string name)
 		{
