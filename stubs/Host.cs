@@ -252,12 +252,7 @@ namespace UnityEngine
 			MonoBehaviour mb = c as MonoBehaviour;
 			if (mb != null && pending == null && !c.gameObject.asset && c.gameObject.activeInHierarchy)
 			{
-				mb.awoken = true;
-				send(mb, "Awake");
-				if (mb.enabled)
-				{
-					send(mb, "OnEnable");
-				}
+				wake(mb);
 			}
 		}
 
@@ -265,15 +260,21 @@ namespace UnityEngine
 		{
 			foreach (MonoBehaviour mb in go.components.OfType<MonoBehaviour>().ToList())
 			{
-				if (!mb.awoken)
-				{
-					mb.awoken = true;
-					send(mb, "Awake");
-				}
-				if (mb.enabled && go.activeInHierarchy)
-				{
-					send(mb, "OnEnable");
-				}
+				wake(mb);
+			}
+		}
+
+		/// <summary>Awake the first time, then OnEnable while the behaviour is enabled on an active object.</summary>
+		static void wake(MonoBehaviour mb)
+		{
+			if (!mb.awoken)
+			{
+				mb.awoken = true;
+				send(mb, "Awake");
+			}
+			if (mb.enabled && mb.gameObject.activeInHierarchy)
+			{
+				send(mb, "OnEnable");
 			}
 		}
 
