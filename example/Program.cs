@@ -30,7 +30,7 @@ public static class Program
 		}
 	}
 
-	/// <summary>Runs one typed command: click, key, drag, wait or room.</summary>
+	/// <summary>Runs one typed command: click, key, drag, wait, room or server.</summary>
 	public static void Command(string[] w)
 	{
 		switch (w.Length > 0 ? w[0] : "")
@@ -57,11 +57,15 @@ public static class Program
 				Host.Run(float.Parse(w[1]));
 				break;
 			case "room":
-				PhotonNetwork.AddRoom(w[1], int.Parse(w[2]), int.Parse(w[3]), true, 1);
+				PhotonNetwork.AddRoom(w[1], int.Parse(w[2]), int.Parse(w[3]), !w.Contains("closed"), w.Length > 4 && w[4] != "closed" ? int.Parse(w[4]) : 1);
+				Host.Frame();
+				break;
+			case "server":
+				PhotonNetwork.SetReachable(w[1] == "on");
 				Host.Frame();
 				break;
 			default:
-				throw new ArgumentException("commands: click NAME, key KEY SECONDS, drag X1 Y1 X2 Y2 SECONDS, wait SECONDS, room NAME PLAYERS SIZE, quit");
+				throw new ArgumentException("commands: click NAME, key KEY SECONDS, drag X1 Y1 X2 Y2 SECONDS, wait SECONDS, room NAME PLAYERS SIZE [MAP] [closed], server on|off, quit");
 		}
 	}
 
