@@ -153,6 +153,8 @@ public class MatchTests : GameTest
 		Assert.Equal(0, GameObject.Find("Players").transform.childCount);
 		Assert.Equal("LOSE", text("txtStatus"));
 		Assert.True(logged("sound death"));
+		Global.time = 1;
+		Host.Run(2);
 	}
 
 	[Fact]
@@ -172,6 +174,9 @@ public class MatchTests : GameTest
 		Assert.Equal(3, PlayerPrefs.GetInt("Map99"));
 		Assert.True(logged("interstitial shown"));
 		Assert.True(logged("sound victory"));
+		Global.time = 1;
+		Host.Run(2);
+		Assert.Equal("WIN", text("txtStatus"));
 		PlayerPrefs.SetInt("MaxLevel", 2);
 		click("btnNext");
 		Host.Run(.6f);
@@ -249,7 +254,7 @@ public class MatchTests : GameTest
 	}
 
 	[Fact]
-	public void starsBuyPowerUpsGrantedEvenWhenShort()
+	public void starsBuyPowerUpsAndTooFewBuyNothing()
 	{
 		play(1);
 		PlayerPrefs.SetInt(kw.star, 100);
@@ -260,9 +265,12 @@ public class MatchTests : GameTest
 		click("btnBuyFlame");
 		Assert.Equal(2, Global.rangeFlame);
 		Assert.Equal("10", text("txtStar"));
-		Host.log.Clear();
+		click("btnBuyBomb");
+		click("btnBuyFlame");
 		click("btnBuyClock");
-		Assert.Equal(3.5f, Global.playerSpeed);
+		Assert.Equal(3, Global.bombLimit);
+		Assert.Equal(2, Global.rangeFlame);
+		Assert.Equal(2.5f, Global.playerSpeed);
 		Assert.Equal(10, stars);
 		Assert.True(logged("sound error"));
 		Global.playerSpeed = 7;

@@ -12,6 +12,7 @@ public class MenuTests : GameTest
 	{
 		PlayerPrefs.SetInt("MaxLevel", 14);
 		PlayerPrefs.SetInt("Map13", 2);
+		PlayerPrefs.SetInt("Map1", 3);
 		PlayerPrefs.SetInt(kw.star, 75);
 		load("Menu");
 		Assert.Equal("75", text("txtStar"));
@@ -29,13 +30,23 @@ public class MenuTests : GameTest
 		Assert.Equal(Color.gray, level(1).color);
 		click("btnNext");
 		Assert.Equal("campaign1", level(1).sprite.name);
+		Assert.Equal(Color.yellow, star(1, 3).color);
 		click("btnPre");
 		Assert.Equal("campaign4", level(1).sprite.name);
+		click("btnNext");
+		click("btnNext");
+		Assert.Equal(Color.gray, star(1, 3).color);
 	}
 
 	[Fact]
 	public void clearedAndCurrentLevelsPlayLockedOnesDoNothing()
 	{
+		load("Home");
+		load("Menu");
+		Assert.Equal(Color.white, level(1).color);
+		click("level1");
+		Host.Run(.6f);
+		Assert.Equal(1, Global.map);
 		PlayerPrefs.SetInt("MaxLevel", 14);
 		PlayerPrefs.SetInt("Map13", 1);
 		load("Menu");

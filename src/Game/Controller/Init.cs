@@ -167,9 +167,9 @@ namespace Game.Controller
                 yield return new WaitForSeconds(1);
             }
 
-            // Reached only when time runs out. Offline, the first player is killed directly;
-            // online, the lose dialog is shown.
-            if (Global.time <= 0)
+            // Reached only when time runs out, and acts only while the match is still played.
+            // Offline, the first player is killed directly; online, the lose dialog is shown.
+            if (Global.time <= 0 && (Global.mIsOffLine ? Global.statePlayer == 0 : Global.statePlayer != 100))
             {
                 Global.statePlayer = 1;
                 if (Global.mIsOffLine)

@@ -362,25 +362,26 @@ namespace Game.Controller
 
         public void clickBomb()
         {
-            // The power-up is applied before subStar checks the balance, so it is granted even
-            // when stars are short.
-            Global.bombLimit += 1;
-            subStar(50);
+            if (subStar(50))
+            {
+                Global.bombLimit += 1;
+            }
         }
 
         public void clickFlame()
         {
-            Global.rangeFlame += 1;
-            subStar(40);
+            if (subStar(40))
+            {
+                Global.rangeFlame += 1;
+            }
         }
 
         public void clickClock()
         {
             // Speed is capped: nothing is bought once it reaches 7.
-            if (Global.playerSpeed < 7f)
+            if (Global.playerSpeed < 7f && subStar(50))
             {
                 Global.playerSpeed += 1;
-                subStar(50);
             }
         }
         
@@ -391,7 +392,7 @@ namespace Game.Controller
         }
 
         // subtract star
-        void subStar(int values)
+        bool subStar(int values)
         {
             int tstar = PlayerPrefs.GetInt(kw.star);
             if (tstar >= values)
@@ -400,9 +401,11 @@ namespace Game.Controller
                 tstar = tstar - values;
                 PlayerPrefs.SetInt(kw.star, tstar);
                 txtStar.text = tstar + string.Empty;
+                return true;
             }else
             {
                 AudioManager.Instance.PlayError();
+                return false;
             }
         }
 

@@ -180,19 +180,12 @@ namespace Game.Screen
                     cr.GetChild(0).gameObject.SetActive(true);
                     cr.GetChild(1).gameObject.SetActive(true);
                     cr.GetChild(2).gameObject.SetActive(true);
-                    // Stars are only turned yellow, never reset, so icons already yellow from
-                    // another campaign stay yellow.
+                    // Icons past the level's stars go back to gray.
                     if (oldstate > 0)
                     {
                         cr.GetChild(0).GetComponent<Image>().color = Color.yellow;
-                        if (oldstate > 1)
-                        {
-                            cr.GetChild(1).GetComponent<Image>().color = Color.yellow;
-                        }
-                        if (oldstate > 2)
-                        {
-                            cr.GetChild(2).GetComponent<Image>().color = Color.yellow;
-                        }
+                        cr.GetChild(1).GetComponent<Image>().color = oldstate > 1 ? Color.yellow : Color.gray;
+                        cr.GetChild(2).GetComponent<Image>().color = oldstate > 2 ? Color.yellow : Color.gray;
                     }
                 }
             }

@@ -1,19 +1,21 @@
 using UnityEngine;
-namespace Game.View;
 
-public class ButtonData : MonoBehaviour {
+namespace Game.View
+{
+    public class ButtonData : MonoBehaviour {
 
-    /// <summary>
-    /// Index of this button, set in the inspector.
-    /// </summary>
-    public int pos;
-	// Use this for initialization
-	void Start () {
+        /// <summary>
+        /// Index of this button, set in the inspector.
+        /// </summary>
+        public int pos;
+		// Use this for initialization
+		void Start () {
 	
-	}
+		}
 	
-	// Update is called once per frame
-	void Update () {
+		// Update is called once per frame
+		void Update () {
 	
-	}
+		}
+    }
 }
