@@ -50,11 +50,14 @@ namespace Game.Screen
 
         void Start()
         {
-            // First run: level 1 is the current level.
+            // First run: level 1 is the current level, unless the prefs already hold one.
             if (PlayerPrefs.GetInt(kw.isFirst) == 0)
             {
                 PlayerPrefs.SetInt(kw.isFirst, 1);
-                PlayerPrefs.SetInt("MaxLevel", 1);
+                if (PlayerPrefs.GetInt("MaxLevel") == 0)
+                {
+                    PlayerPrefs.SetInt("MaxLevel", 1);
+                }
             }
             // 0 means on and 1 means off; any other stored value leaves the button sprite
             // unchanged.
