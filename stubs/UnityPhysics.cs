@@ -37,8 +37,10 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// Colliders touch when their boxes overlap; a pair counts only when one of them has a Rigidbody2D.
-	/// A moving non-kinematic body that runs into a solid it did not touch at the last step goes back.
+	/// Colliders touch when their boxes overlap, a circle against a box as a circle; a pair counts only when
+	/// one of them has a Rigidbody2D. A moving non-kinematic body that runs into a solid it did not touch at
+	/// the last step goes back, a circle off a box only out along the normal from the box's nearest point.
+	/// Contact messages go only while both objects are active.
 	/// </summary>
 	internal static class Physics2D
 	{
@@ -53,10 +55,22 @@ namespace UnityEngine
 			contacts.Clear();
 		}
 
+		static Vector3 nearest(Collider2D b, Vector3 pb, Vector3 p)
+		{
+			Vector2 h = b.half;
+			return new Vector3(System.Math.Clamp(p.x, pb.x - h.x, pb.x + h.x), System.Math.Clamp(p.y, pb.y - h.y, pb.y + h.y), p.z);
+		}
+
 		static bool overlap(Collider2D a, Vector3 pa, Collider2D b, Vector3 pb)
 		{
+			if (a is BoxCollider2D && b is CircleCollider2D)
+			{
+				return overlap(b, pb, a, pa);
+			}
 			Vector2 ha = a.half, hb = b.half;
-			return pa.x - ha.x < pb.x + hb.x && pb.x - hb.x < pa.x + ha.x
+			Vector3 d = pa - nearest(b, pb, pa);
+			return a is CircleCollider2D && b is BoxCollider2D ? d.x * d.x + d.y * d.y < ha.x * ha.x
+				: pa.x - ha.x < pb.x + hb.x && pb.x - hb.x < pa.x + ha.x
 				&& pa.y - ha.y < pb.y + hb.y && pb.y - hb.y < pa.y + ha.y;
 		}
 
@@ -66,11 +80,22 @@ namespace UnityEngine
 			return last.TryGetValue(c, out p) ? p : c.transform.position;
 		}
 
-		static void message(Collider2D c, string name, object arg)
+		/// <summary>Where body a, blocked by b, goes: a circle out of a box, a hair past touching so the next step starts clear; else back to from.</summary>
+		static Vector3 blocked(Collider2D a, Collider2D b, Vector3 from)
 		{
-			if (c.gameObject.activeInHierarchy)
+			Vector3 p = a.transform.position, d = p - nearest(b, b.transform.position, p);
+			float length = (float)System.Math.Sqrt(d.x * d.x + d.y * d.y);
+			return a is CircleCollider2D && b is BoxCollider2D && length > 0 ? p + d * (System.Math.Max(length, a.half.x + .001f) / length - 1) : from;
+		}
+
+		static void message(Collider2D a, Collider2D b, string name)
+		{
+			foreach ((Collider2D to, Collider2D other) in new[] { (a, b), (b, a) })
 			{
-				Host.Send(c.gameObject, name, arg);
+				if (a.gameObject.activeInHierarchy && b.gameObject.activeInHierarchy)
+				{
+					Host.Send(to.gameObject, name, name.StartsWith("OnCollision") ? new Collision2D { collider = other } : (object)other);
+				}
 			}
 		}
 
@@ -95,18 +120,15 @@ namespace UnityEngine
 				{
 					continue;
 				}
-				a.transform.position = from;
 				foreach (Collider2D b in hit)
 				{
-					bool first = !contacts.Contains((a, b));
-					touching.Add((a, b));
-					if (first)
+					a.transform.position = blocked(a, b, from);
+					if (!contacts.Contains((a, b)))
 					{
-						message(a, "OnCollisionEnter2D", new Collision2D { collider = b });
-						message(b, "OnCollisionEnter2D", new Collision2D { collider = a });
+						message(a, b, "OnCollisionEnter2D");
 					}
-					message(a, "OnCollisionStay2D", new Collision2D { collider = b });
-					message(b, "OnCollisionStay2D", new Collision2D { collider = a });
+					touching.Add((a, b));
+					message(a, b, "OnCollisionStay2D");
 				}
 			}
 			contacts = touching;
@@ -131,18 +153,15 @@ namespace UnityEngine
 			{
 				if (!triggers.Contains((a, b)) && !triggers.Contains((b, a)))
 				{
-					message(a, "OnTriggerEnter2D", b);
-					message(b, "OnTriggerEnter2D", a);
+					message(a, b, "OnTriggerEnter2D");
 				}
-				message(a, "OnTriggerStay2D", b);
-				message(b, "OnTriggerStay2D", a);
+				message(a, b, "OnTriggerStay2D");
 			}
 			foreach ((Collider2D a, Collider2D b) in triggers)
 			{
-				if (!now.Contains((a, b)) && !now.Contains((b, a)) && a.gameObject.activeInHierarchy && b.gameObject.activeInHierarchy)
+				if (!now.Contains((a, b)) && !now.Contains((b, a)))
 				{
-					message(a, "OnTriggerExit2D", b);
-					message(b, "OnTriggerExit2D", a);
+					message(a, b, "OnTriggerExit2D");
 				}
 			}
 			triggers = now;

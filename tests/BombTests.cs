@@ -99,6 +99,18 @@ public class BombTests : GameTest
 	}
 
 	[Fact]
+	public void anEnemyBetweenTwoFlamesDiesOnce()
+	{
+		level("7", "TTTTTTTT", "T....1.T", "TTTTTT.T", "TP.....T", "TTTTTTTT");
+		Global.rangeFlame = 3;
+		pools.EnemyPooler.PooledObjects[0].transform.position = cell(3, 1.5f);
+		bomb(1.5f, 1.5f, false).disable();
+		Host.Run(.1f);
+		Assert.Equal(0, Global.curEnemy);
+		Assert.Single(Host.log, "sound enemy_die");
+	}
+
+	[Fact]
 	public void poolsHandBackAFreeObjectBeforeMakingOne()
 	{
 		play(1);

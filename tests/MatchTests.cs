@@ -78,6 +78,16 @@ public class MatchTests : GameTest
 	}
 
 	[Fact]
+	public void aPlayerALittleOffALaneSlidesRoundAWallsCornerIntoIt()
+	{
+		level("7", "TTTTT", "T...T", "T.X.T", "TP..T", "TTTTT");
+		key(KeyCode.RightArrow, .12f);
+		key(KeyCode.UpArrow, 1);
+		Assert.Equal(1.5f, at(player).x);
+		Assert.True(at(player).y > 1);
+	}
+
+	[Fact]
 	public void powerUpsRaiseLimitRangeSpeedTimeAndGiveShieldAndGhost()
 	{
 		level("7", "TTTTTTT", "TP.#..T", "TTTTTTT");
