@@ -68,9 +68,12 @@ namespace UnityEngine
 				return overlap(b, pb, a, pa);
 			}
 			Vector2 ha = a.half, hb = b.half;
-			Vector3 d = pa - nearest(b, pb, pa);
-			return a is CircleCollider2D && b is BoxCollider2D ? d.x * d.x + d.y * d.y < ha.x * ha.x
-				: pa.x - ha.x < pb.x + hb.x && pb.x - hb.x < pa.x + ha.x
+			if (a is CircleCollider2D && b is BoxCollider2D)
+			{
+				Vector3 d = pa - nearest(b, pb, pa);
+				return d.x * d.x + d.y * d.y < ha.x * ha.x;
+			}
+			return pa.x - ha.x < pb.x + hb.x && pb.x - hb.x < pa.x + ha.x
 				&& pa.y - ha.y < pb.y + hb.y && pb.y - hb.y < pa.y + ha.y;
 		}
 
