@@ -57,6 +57,10 @@ public class Ads {
         if (i >= size)
         {
             i = 0;
+            if (interstitial != null)
+            {
+                interstitial.Destroy();
+            }
             interstitial = new InterstitialAd(adUnitId2);
             AdRequest request = new AdRequest.Builder().Build();
             interstitial.LoadAd(request);

@@ -741,7 +741,8 @@ public class MainPlayer : MonoBehaviour
     //---------------------
     void OnCollisionEnter2D(Collision2D col)
     {
-        if (col.gameObject.tag.Equals("Player"))
+        // Only the local player's own instance acts on its touches; Global.statePlayer is his.
+        if (isPlayer && col.gameObject.tag.Equals("Player"))
         {
           
             // A dying local player touching another player is removed after 0.1 seconds.

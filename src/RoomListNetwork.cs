@@ -5,6 +5,7 @@ using UnityEngine;
 public class RoomListNetwork : MonoBehaviour
 {
     private bool firstUpate = false;
+    private CloudRegionCode? nextRegion;
 
     void Awake()
     {
@@ -34,8 +35,13 @@ public class RoomListNetwork : MonoBehaviour
 
     public void changeSever(CloudRegionCode code)
     {
+        firstUpate = false;
         PhotonNetwork.Disconnect();
-        PhotonNetwork.ConnectToRegion(code, Global.sPhotonVer);
+        // Refused while the disconnect is still under way; then made once it ends.
+        if (!PhotonNetwork.ConnectToRegion(code, Global.sPhotonVer))
+        {
+            nextRegion = code;
+        }
         Global.sRegionName = code.ToString();
     }
 
@@ -99,6 +105,11 @@ public class RoomListNetwork : MonoBehaviour
     public void OnDisconnectedFromPhoton()
     {
         Debug.Log("OnDisconnectedFromPhoton");
+        if (nextRegion != null)
+        {
+            PhotonNetwork.ConnectToRegion(nextRegion.Value, Global.sPhotonVer);
+            nextRegion = null;
+        }
     }
 
     public void OnFailedToConnectToPhoton(object parameters)

@@ -63,5 +63,6 @@ namespace GoogleMobileAds.Api
 		}
 
 		public void Show() { Host.Log("interstitial shown"); }
+		public void Destroy() { onAdLoaded = null; }
 	}
 }

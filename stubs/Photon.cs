@@ -11,7 +11,7 @@ public class PunRPC : Attribute
 {
 }
 
-public enum PeerState { PeerCreated, ConnectingToMasterserver, ConnectedToMaster, JoinedLobby, Joining, Joined, Leaving }
+public enum PeerState { PeerCreated, ConnectingToMasterserver, ConnectedToMaster, JoinedLobby, Joining, Joined, Leaving, Disconnecting }
 
 public enum CloudRegionCode { eu, us, asia, jp, au }
 
@@ -145,7 +145,7 @@ public static class PhotonNetwork
 
 	public static bool connected
 	{
-		get { return connectionStateDetailed != PeerState.PeerCreated && connectionStateDetailed != PeerState.ConnectingToMasterserver; }
+		get { return connectionStateDetailed != PeerState.PeerCreated && connectionStateDetailed != PeerState.ConnectingToMasterserver && connectionStateDetailed != PeerState.Disconnecting; }
 	}
 	public static bool isMasterClient { get { return player.isMasterClient; } }
 	public static string playerName { get { return player.name; } set { player.name = value; } }
@@ -169,8 +169,14 @@ public static class PhotonNetwork
 		}
 		session++;
 		drop();
+		// Ends a frame later; a connect before then is refused, as PUN refuses one while disconnecting.
+		connectionStateDetailed = PeerState.Disconnecting;
 		Host.Log("disconnected");
-		post(() => Host.Broadcast("OnDisconnectedFromPhoton"));
+		post(() =>
+		{
+			connectionStateDetailed = PeerState.PeerCreated;
+			Host.Broadcast("OnDisconnectedFromPhoton");
+		});
 	}
 
 	/// <summary>Visible rooms, while in the lobby.</summary>

@@ -181,6 +181,11 @@ namespace UnityEngine
 			}
 			return c;
 		}
+
+		public void StopCoroutine(Coroutine routine)
+		{
+			routine.done = true;
+		}
 	}
 
 	public class Coroutine

@@ -92,8 +92,8 @@ public class HomeTests : GameTest
 		load("Home");
 		click("btnRank");
 		Assert.True(logged("signed in"));
-		Assert.True(logged("score -2 reported to LEADERBOARD_ID"));
-		Assert.True(logged("leaderboard LEADERBOARD_ID: -2"));
+		Assert.True(logged("score -2 reported to com.valriro.bomberman.star"));
+		Assert.True(logged("leaderboard com.valriro.bomberman.star: -2"));
 	}
 
 	[Fact]

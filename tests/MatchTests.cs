@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -42,6 +43,17 @@ public class MatchTests : GameTest
 			Assert.Equal(new Vector3(float.Parse(total.Attribute("PlayerX").Value), float.Parse(total.Attribute("PlayerY").Value), 0), at(player));
 			int left = (int)Global.totalTime - 1;
 			Assert.Equal((left / 60).ToString("00") + ":" + (left % 60).ToString("00"), text("txtTime"));
+		}
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			play(1);
+			Assert.Equal(new Vector3(1.5f, -2.5f, 0), at(player));
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
 		}
 	}
 
@@ -152,6 +164,23 @@ public class MatchTests : GameTest
 		Assert.True(at(enemies[0].gameObject).x > 4.5f);
 		Assert.True(at(enemies[1].gameObject).x < 4.05f);
 		Assert.Equal(3, enemies.Count(x => x.gameObject.activeSelf));
+
+		// At a junction open only upward, kinds 2 and 4 turn up, never toward the trees below.
+		level("7", "TTTTTTT", "TTT.TTT", "T2....T", "TTTTTTT", "TTT.TTT", "T4....T", "TTTTTTT", "TPTTTTT");
+		enemies = pools.EnemyPooler.PooledObjects.Select(x => x.GetComponent<Enemy>()).ToArray();
+		float[] lanes = { .5f, -2.5f };
+		bool[] up = new bool[2];
+		for (int frame = 0; frame < 3600 && !up.All(x => x); frame++)
+		{
+			Host.Frame();
+			for (int i = 0; i < 2; i++)
+			{
+				float y = at(enemies[i].gameObject).y - lanes[i];
+				Assert.True(up[i] || y > -.01f);
+				up[i] |= y > .5f;
+			}
+		}
+		Assert.True(up.All(x => x));
 	}
 
 	[Fact]

@@ -28,6 +28,15 @@ public class OnlineTests : GameTest
 		Assert.Equal("Main", Host.SceneName);
 	}
 
+	/// <summary>Another client's player in the match, in that animator state.</summary>
+	static GameObject other(float x, float y, int state)
+	{
+		GameObject go = Object.Instantiate(Resources.Load<GameObject>("MainPlayer"), new Vector3(x, y, 0), Quaternion.identity) as GameObject;
+		go.transform.parent = GameObject.Find("Players").transform;
+		go.GetComponent<Animator>().SetInteger("State", state);
+		return go;
+	}
+
 	static bool dialog(string message)
 	{
 		return find("pnDialog").activeSelf && text("txtDialog").StartsWith(message);
@@ -46,6 +55,7 @@ public class OnlineTests : GameTest
 		click("btnRefresh");
 		Assert.Equal("Bob - 1/8 - open - map 5", text("txtRoom2"));
 		click("btnUS");
+		Host.Frame();
 		Assert.True(logged("connected to us"));
 		Assert.Equal("us", text("txtRegion"));
 		Assert.Equal(2, new[] { "room1", "room2" }.Count(x => find(x).activeSelf));
@@ -114,13 +124,18 @@ public class OnlineTests : GameTest
 	{
 		match();
 		Host.Frame();
-		GameObject other = Object.Instantiate(Resources.Load<GameObject>("MainPlayer"), new Vector3(2.5f, -2.5f, 0), Quaternion.identity) as GameObject;
-		other.transform.parent = GameObject.Find("Players").transform;
-		other.GetComponent<Animator>().SetInteger("State", 10);
+		other(1.5f, 1.5f, 0);
+		GameObject dying = other(2.5f, 1.5f, 10);
+		Host.Frame();
+		dying.transform.position = new Vector3(2.3f, 1.5f, 0);
+		Host.Run(.2f);
+		Assert.Equal(0, PlayerPrefs.GetInt(Global.KEY_PLAYER_WIN));
+		Assert.True(dying.activeInHierarchy);
+		dying = other(2.5f, -2.5f, 10);
 		key(KeyCode.RightArrow, .5f);
 		Assert.Equal("1/0", text("txtEnemy"));
 		Assert.Equal(1, PlayerPrefs.GetInt(Global.KEY_PLAYER_WIN));
-		Assert.False(other.activeInHierarchy);
+		Assert.False(dying.activeInHierarchy);
 	}
 
 	[Fact]
@@ -140,6 +155,12 @@ public class OnlineTests : GameTest
 		Assert.Equal("0/1", text("txtEnemy"));
 		Assert.Equal(1, PlayerPrefs.GetInt(Global.KEY_PLAYER_LOSE));
 		Assert.Equal("LOSE", text("txtStatus"));
+		GameObject[] others = { other(1.5f, 1.5f, 0), other(2.5f, 1.5f, 0) };
+		Host.Frame();
+		others[1].transform.position = new Vector3(2.3f, 1.5f, 0);
+		Host.Run(.5f);
+		Assert.Equal(10, Global.statePlayer);
+		Assert.All(others, Object.Destroy);
 		Host.Run(10);
 		Assert.True(dialog("ALL LOSE"));
 	}

@@ -308,6 +308,7 @@ namespace Game.Controller
                     if (Random.Range(0, kw.enemy_state2[mState]) == 0)
                     {
                         int count = 0;
+                        int side = 1;
                         // bgpos goes up one and then down two, so both sides of the tile are
                         // tested in turn.
                         bgpos.y += 1;
@@ -316,6 +317,7 @@ namespace Game.Controller
                             && !ValriroUtil.isHasPos(ObjectPoolerManager.Instance.TreePooler.PooledObjects, bgpos))
                         {
                             count++;
+                            side = 2;
                         }
 
                         bgpos.y -= 2;
@@ -326,11 +328,11 @@ namespace Game.Controller
                             count++;
                         }
 
-                        // With one opening it always goes down (1) or left (3), even when the free
-                        // side is the other one; only with two openings is the direction random.
+                        // With one opening it turns into it; only with two openings is the direction
+                        // random.
                         if (count == 1)
                         {
-                            stateChange = 1;
+                            stateChange = side;
                         }
                         else if (count == 2)
                         {
@@ -350,12 +352,14 @@ namespace Game.Controller
                     if (Random.Range(0, kw.enemy_state2[mState]) == 0)
                     {
                         int count = 0;
+                        int side = 4;
                         bgpos.x += 1;
                         if (!ValriroUtil.isHasPos(ObjectPoolerManager.Instance.WallPooler.PooledObjects, bgpos)
                             && !ValriroUtil.isHasPos(mBricks.GetComponentsInChildren<Transform>(), bgpos)
                             && !ValriroUtil.isHasPos(ObjectPoolerManager.Instance.TreePooler.PooledObjects, bgpos))
                         {
                             count++;
+                            side = 3;
                         }
 
                         bgpos.x -= 2;
@@ -368,7 +372,7 @@ namespace Game.Controller
 
                         if (count == 1)
                         {
-                            stateChange = 3;
+                            stateChange = side;
                         }
                         else if (count == 2)
                         {
@@ -431,12 +435,14 @@ namespace Game.Controller
                     if (Random.Range(0, kw.enemy_state2[mState]) == 0)
                     {
                         int count = 0;
+                        int side = 1;
                         bgpos.y += 1;
                         // Junction openings are judged by trees alone, matching what blocks this
                         // type.
                         if (!ValriroUtil.isHasPos(ObjectPoolerManager.Instance.TreePooler.PooledObjects, bgpos))
                         {
                             count++;
+                            side = 2;
                         }
 
                         bgpos.y -= 2;
@@ -447,7 +453,7 @@ namespace Game.Controller
 
                         if (count == 1)
                         {
-                            stateChange = 1;
+                            stateChange = side;
                         }
                         else if (count == 2)
                         {
@@ -468,10 +474,12 @@ namespace Game.Controller
                     {
 
                         int count = 0;
+                        int side = 4;
                         bgpos.x += 1;
                         if (!ValriroUtil.isHasPos(ObjectPoolerManager.Instance.TreePooler.PooledObjects, bgpos))
                         {
                             count++;
+                            side = 3;
                         }
 
                         bgpos.x -= 2;
@@ -482,7 +490,7 @@ namespace Game.Controller
 
                         if (count == 1)
                         {
-                            stateChange = 3;
+                            stateChange = side;
                         }
                         else if (count == 2)
                         {

@@ -120,7 +120,7 @@ namespace Game.Screen
                 {
                     // The leaderboard score is lifetime kills minus deaths, so it can be negative.
                     int totall = PlayerPrefs.GetInt(Global.KEY_PLAYER_WIN) - PlayerPrefs.GetInt(Global.KEY_PLAYER_LOSE);
-                    Social.ReportScore(totall, "LEADERBOARD_ID", success2 =>
+                    Social.ReportScore(totall, leaderboardID, success2 =>
                     {
                         ((GooglePlayGames.PlayGamesPlatform)Social.Active).ShowLeaderboardUI();
                     });

@@ -17,6 +17,7 @@ namespace Game.Screen
         public Sprite sCampagn3;
         public Sprite sCampagn4;
         private int mMapState;
+        private Coroutine mAniMap;
 
         // Use this for initialization
         void Start()
@@ -110,7 +111,11 @@ namespace Game.Screen
                 pnMap.transform.GetChild(i).GetComponent<Image>().sprite = get;
             }
             setStar();
-            StartCoroutine(aniMap());
+            if (mAniMap != null)
+            {
+                StopCoroutine(mAniMap);
+            }
+            mAniMap = StartCoroutine(aniMap());
         }
 
         IEnumerator aniMap()

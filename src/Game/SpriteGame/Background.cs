@@ -23,8 +23,7 @@ namespace Game.SpriteGame
                 pos.y -= 0.25f;
                 foot.transform.position = pos;
 
-                // Turns the print to match the move direction; any other stateMove keeps the
-                // player's position as the rotation.
+                // Turns the print to match the move direction; standing still leaves it upright.
                 switch (col.GetComponent<MainPlayer>().stateMove)
                 {
                     case 1:
@@ -34,6 +33,7 @@ namespace Game.SpriteGame
                         pos = new Vector3(0, 0, 90);
                         break;
                     case 3:
+                    default:
                         pos = new Vector3(0, 0, 0);
                         break;
                     case 4:
