@@ -1,5 +1,6 @@
 // The start: builds the scenes, loads Home, then runs the frames that each typed command asks for.
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -41,20 +42,20 @@ public static class Program
 				break;
 			case "key":
 				Host.Keys(Enum.Parse<KeyCode>(w[1] == "Space" || w[1] == "Escape" ? w[1] : w[1] + "Arrow"));
-				Host.Run(float.Parse(w[2]));
+				Host.Run(float.Parse(w[2], CultureInfo.InvariantCulture));
 				Host.Keys();
 				Host.Frame();
 				break;
 			case "drag":
-				Host.Mouse(true, new Vector3(float.Parse(w[1]), float.Parse(w[2]), 0));
+				Host.Mouse(true, new Vector3(float.Parse(w[1], CultureInfo.InvariantCulture), float.Parse(w[2], CultureInfo.InvariantCulture), 0));
 				Host.Frame();
-				Host.Mouse(true, new Vector3(float.Parse(w[3]), float.Parse(w[4]), 0));
-				Host.Run(float.Parse(w[5]));
-				Host.Mouse(false, new Vector3(float.Parse(w[3]), float.Parse(w[4]), 0));
+				Host.Mouse(true, new Vector3(float.Parse(w[3], CultureInfo.InvariantCulture), float.Parse(w[4], CultureInfo.InvariantCulture), 0));
+				Host.Run(float.Parse(w[5], CultureInfo.InvariantCulture));
+				Host.Mouse(false, new Vector3(float.Parse(w[3], CultureInfo.InvariantCulture), float.Parse(w[4], CultureInfo.InvariantCulture), 0));
 				Host.Frame();
 				break;
 			case "wait":
-				Host.Run(float.Parse(w[1]));
+				Host.Run(float.Parse(w[1], CultureInfo.InvariantCulture));
 				break;
 			case "room":
 				PhotonNetwork.AddRoom(w[1], int.Parse(w[2]), int.Parse(w[3]), !w.Contains("closed"), w.Length > 4 && w[4] != "closed" ? int.Parse(w[4]) : 1);
