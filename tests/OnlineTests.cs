@@ -37,6 +37,15 @@ public class OnlineTests : GameTest
 		return go;
 	}
 
+	/// <summary>Two other clients' players on the top row, the second in that state, as it walks into the first.</summary>
+	static GameObject[] othersTouching(int state)
+	{
+		GameObject[] pair = { other(1.5f, 1.5f, 0), other(2.5f, 1.5f, state) };
+		Host.Frame();
+		pair[1].transform.position = new Vector3(2.3f, 1.5f, 0);
+		return pair;
+	}
+
 	static bool dialog(string message)
 	{
 		return find("pnDialog").activeSelf && text("txtDialog").StartsWith(message);
@@ -124,10 +133,7 @@ public class OnlineTests : GameTest
 	{
 		match();
 		Host.Frame();
-		other(1.5f, 1.5f, 0);
-		GameObject dying = other(2.5f, 1.5f, 10);
-		Host.Frame();
-		dying.transform.position = new Vector3(2.3f, 1.5f, 0);
+		GameObject dying = othersTouching(10)[1];
 		Host.Run(.2f);
 		Assert.Equal(0, PlayerPrefs.GetInt(Global.KEY_PLAYER_WIN));
 		Assert.True(dying.activeInHierarchy);
@@ -155,9 +161,7 @@ public class OnlineTests : GameTest
 		Assert.Equal("0/1", text("txtEnemy"));
 		Assert.Equal(1, PlayerPrefs.GetInt(Global.KEY_PLAYER_LOSE));
 		Assert.Equal("LOSE", text("txtStatus"));
-		GameObject[] others = { other(1.5f, 1.5f, 0), other(2.5f, 1.5f, 0) };
-		Host.Frame();
-		others[1].transform.position = new Vector3(2.3f, 1.5f, 0);
+		GameObject[] others = othersTouching(0);
 		Host.Run(.5f);
 		Assert.Equal(10, Global.statePlayer);
 		Assert.All(others, Object.Destroy);
