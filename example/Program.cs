@@ -31,6 +31,12 @@ public static class Program
 		}
 	}
 
+	/// <summary>A typed number, read the same in any locale.</summary>
+	static float Number(string s)
+	{
+		return float.Parse(s, CultureInfo.InvariantCulture);
+	}
+
 	/// <summary>Runs one typed command: click, key, drag, wait, room or server.</summary>
 	public static void Command(string[] w)
 	{
@@ -42,20 +48,20 @@ public static class Program
 				break;
 			case "key":
 				Host.Keys(Enum.Parse<KeyCode>(w[1] == "Space" || w[1] == "Escape" ? w[1] : w[1] + "Arrow"));
-				Host.Run(float.Parse(w[2], CultureInfo.InvariantCulture));
+				Host.Run(Number(w[2]));
 				Host.Keys();
 				Host.Frame();
 				break;
 			case "drag":
-				Host.Mouse(true, new Vector3(float.Parse(w[1], CultureInfo.InvariantCulture), float.Parse(w[2], CultureInfo.InvariantCulture), 0));
+				Host.Mouse(true, new Vector3(Number(w[1]), Number(w[2]), 0));
 				Host.Frame();
-				Host.Mouse(true, new Vector3(float.Parse(w[3], CultureInfo.InvariantCulture), float.Parse(w[4], CultureInfo.InvariantCulture), 0));
-				Host.Run(float.Parse(w[5], CultureInfo.InvariantCulture));
-				Host.Mouse(false, new Vector3(float.Parse(w[3], CultureInfo.InvariantCulture), float.Parse(w[4], CultureInfo.InvariantCulture), 0));
+				Host.Mouse(true, new Vector3(Number(w[3]), Number(w[4]), 0));
+				Host.Run(Number(w[5]));
+				Host.Mouse(false, new Vector3(Number(w[3]), Number(w[4]), 0));
 				Host.Frame();
 				break;
 			case "wait":
-				Host.Run(float.Parse(w[1], CultureInfo.InvariantCulture));
+				Host.Run(Number(w[1]));
 				break;
 			case "room":
 				PhotonNetwork.AddRoom(w[1], int.Parse(w[2]), int.Parse(w[3]), !w.Contains("closed"), w.Length > 4 && w[4] != "closed" ? int.Parse(w[4]) : 1);
