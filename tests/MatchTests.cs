@@ -13,7 +13,7 @@ public class MatchTests : GameTest
 {
 	static Vector3 at(GameObject go) { return go.transform.position; }
 
-	static int stars { get { return PlayerPrefs.GetInt(kw.star); } }
+	static int stars { get { return PlayerPrefs.GetInt(GameConstants.star); } }
 
 	/// <summary>Drops an upgrade of that state on the player, as a broken brick would.</summary>
 	static GameObject pick(int state)
@@ -251,7 +251,7 @@ public class MatchTests : GameTest
 	public void killedShowsLoseAndSaveMeRevivesWithMoreTime()
 	{
 		level("7", "TTTTT", "TP..T", "TTTTT");
-		PlayerPrefs.SetInt(kw.star, 250);
+		PlayerPrefs.SetInt(GameConstants.star, 250);
 		unshield();
 		key(KeyCode.Space, .05f);
 		Host.Run(2.1f);
@@ -274,18 +274,18 @@ public class MatchTests : GameTest
 	public void saveMeNeedsADeadPlayerAndTwoHundredStarsAndRestartsTheClock()
 	{
 		level("7", "TTTT", "TP.T", "TTTT");
-		PlayerPrefs.SetInt(kw.star, 300);
+		PlayerPrefs.SetInt(GameConstants.star, 300);
 		game.clickSaveMe();
 		Assert.Equal(300, stars);
 		Global.time = 1;
 		Host.Run(2);
 		Assert.Equal(0, GameObject.Find("Players").transform.childCount);
 		Assert.Equal("LOSE", text("txtStatus"));
-		PlayerPrefs.SetInt(kw.star, 199);
+		PlayerPrefs.SetInt(GameConstants.star, 199);
 		click("btnSaveMe");
 		Assert.True(logged("sound error"));
 		Assert.Equal(1, Global.statePlayer);
-		PlayerPrefs.SetInt(kw.star, 200);
+		PlayerPrefs.SetInt(GameConstants.star, 200);
 		click("btnSaveMe");
 		Host.Run(1);
 		Assert.Equal("02:08", text("txtTime"));
@@ -296,7 +296,7 @@ public class MatchTests : GameTest
 	public void starsBuyPowerUpsAndTooFewBuyNothing()
 	{
 		play(1);
-		PlayerPrefs.SetInt(kw.star, 100);
+		PlayerPrefs.SetInt(GameConstants.star, 100);
 		click("btnPause");
 		click("btnBuyBomb");
 		Assert.Equal(3, Global.bombLimit);

@@ -13,7 +13,7 @@ public class MenuTests : GameTest
 		PlayerPrefs.SetInt("MaxLevel", 14);
 		PlayerPrefs.SetInt("Map13", 2);
 		PlayerPrefs.SetInt("Map1", 3);
-		PlayerPrefs.SetInt(kw.star, 75);
+		PlayerPrefs.SetInt(GameConstants.star, 75);
 		load("Menu");
 		Assert.Equal("75", text("txtStar"));
 		Assert.Equal("campaign2", level(1).sprite.name);

@@ -7,7 +7,7 @@ public class StoreTests : GameTest
 	[Fact]
 	public void anUnpaidBuyChangesNothingAPaidOneAddsStars()
 	{
-		PlayerPrefs.SetInt(kw.star, 50);
+		PlayerPrefs.SetInt(GameConstants.star, 50);
 		load("Menu");
 		click("btnStore");
 		Host.Run(.5f);
@@ -18,7 +18,7 @@ public class StoreTests : GameTest
 		Assert.True(logged("purchase " + Global.SKU[2] + ": unpaid"));
 		Assert.True(logged("sound error"));
 		Assert.Equal("50", text("txtStar"));
-		Assert.Equal(50, PlayerPrefs.GetInt(kw.star));
+		Assert.Equal(50, PlayerPrefs.GetInt(GameConstants.star));
 		Billing.answerPaid = true;
 		try
 		{
@@ -29,7 +29,7 @@ public class StoreTests : GameTest
 			Billing.answerPaid = false;
 		}
 		Assert.Equal("2050", text("txtStar"));
-		Assert.Equal(2050, PlayerPrefs.GetInt(kw.star));
+		Assert.Equal(2050, PlayerPrefs.GetInt(GameConstants.star));
 		click("btnBack");
 		Host.Run(.5f);
 		Assert.Equal("Menu", Host.SceneName);

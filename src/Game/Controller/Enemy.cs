@@ -33,7 +33,7 @@ namespace Game.Controller
             // Per-type speed comes from a table indexed by mState, so mState must stay within its
             // bounds; dividing by 50 scales it down, so a table value of 100 moves 2 units a
             // second.
-            speed = kw.enemy_speed[mState];
+            speed = GameConstants.enemy_speed[mState];
             speed = speed / 50;
 
             stateChange = 0;
@@ -305,7 +305,7 @@ namespace Game.Controller
                 {
                     // A branch is tried with chance 1 in enemy_state2[mState]; a value of 1 means
                     // every tile.
-                    if (Random.Range(0, kw.enemy_state2[mState]) == 0)
+                    if (Random.Range(0, GameConstants.enemy_state2[mState]) == 0)
                     {
                         int count = 0;
                         int side = 1;
@@ -349,7 +349,7 @@ namespace Game.Controller
                 }
                 else if (mVec.Equals(Vector2.up) || mVec.Equals(Vector2.down))
                 {
-                    if (Random.Range(0, kw.enemy_state2[mState]) == 0)
+                    if (Random.Range(0, GameConstants.enemy_state2[mState]) == 0)
                     {
                         int count = 0;
                         int side = 4;
@@ -432,7 +432,7 @@ namespace Game.Controller
 
                 if (mVec.Equals(Vector2.left) || mVec.Equals(Vector2.right))
                 {
-                    if (Random.Range(0, kw.enemy_state2[mState]) == 0)
+                    if (Random.Range(0, GameConstants.enemy_state2[mState]) == 0)
                     {
                         int count = 0;
                         int side = 1;
@@ -470,7 +470,7 @@ namespace Game.Controller
                 }
                 else if (mVec.Equals(Vector2.up) || mVec.Equals(Vector2.down))
                 {
-                    if (Random.Range(0, kw.enemy_state2[mState]) == 0)
+                    if (Random.Range(0, GameConstants.enemy_state2[mState]) == 0)
                     {
 
                         int count = 0;

@@ -55,7 +55,7 @@ namespace Game.Controller
 
             txtEnemy.text = curEnemyStr + "/" + totalEnemyStr;
 
-            txtStar.text = PlayerPrefs.GetInt(kw.star) + string.Empty;
+            txtStar.text = PlayerPrefs.GetInt(GameConstants.star) + string.Empty;
             // As with effects, a stored value of 0 means music is on.
             if (PlayerPrefs.GetInt("MusicMusic") == 0)
             {

@@ -227,10 +227,10 @@ namespace Game.Controller
                     mState = 3;
                 }
             }
-            PlayerPrefs.SetInt(kw.star, PlayerPrefs.GetInt(kw.star) + plusvalues);
+            PlayerPrefs.SetInt(GameConstants.star, PlayerPrefs.GetInt(GameConstants.star) + plusvalues);
             txtPlusStar.text = "+" + plusvalues;
             txtPlusStar.fontSize = 30;
-            txtStar.text = PlayerPrefs.GetInt(kw.star) + string.Empty;
+            txtStar.text = PlayerPrefs.GetInt(GameConstants.star) + string.Empty;
             // Only a better result is saved, so replaying never lowers the stars.
             if (oldstate < mState)
             {
@@ -301,7 +301,7 @@ namespace Game.Controller
             // Revival is only offered in states 1 and 10, and costs 200 stars.
             if (Global.statePlayer == 1 || Global.statePlayer == 10)
             {
-                int tstar = PlayerPrefs.GetInt(kw.star);
+                int tstar = PlayerPrefs.GetInt(GameConstants.star);
                 if (tstar >= 200)
                 {
                     if (Global.mIsOffLine)
@@ -350,7 +350,7 @@ namespace Game.Controller
                     tstar = tstar - 200;
                     pnResult.SetActive(false);
                     Global.statePlayer = 0;
-                    PlayerPrefs.SetInt(kw.star, tstar);
+                    PlayerPrefs.SetInt(GameConstants.star, tstar);
                     txtStar.text = tstar + string.Empty;
                 }
                 else
@@ -394,12 +394,12 @@ namespace Game.Controller
         // subtract star
         bool subStar(int values)
         {
-            int tstar = PlayerPrefs.GetInt(kw.star);
+            int tstar = PlayerPrefs.GetInt(GameConstants.star);
             if (tstar >= values)
             {
                 AudioManager.Instance.PlayClick();
                 tstar = tstar - values;
-                PlayerPrefs.SetInt(kw.star, tstar);
+                PlayerPrefs.SetInt(GameConstants.star, tstar);
                 txtStar.text = tstar + string.Empty;
                 return true;
             }else

@@ -51,9 +51,9 @@ namespace Game.Screen
         void Start()
         {
             // First run: level 1 is the current level, unless the prefs already hold one.
-            if (PlayerPrefs.GetInt(kw.isFirst) == 0)
+            if (PlayerPrefs.GetInt(GameConstants.isFirst) == 0)
             {
-                PlayerPrefs.SetInt(kw.isFirst, 1);
+                PlayerPrefs.SetInt(GameConstants.isFirst, 1);
                 if (PlayerPrefs.GetInt("MaxLevel") == 0)
                 {
                     PlayerPrefs.SetInt("MaxLevel", 1);

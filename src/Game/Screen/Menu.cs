@@ -22,7 +22,7 @@ namespace Game.Screen
         // Use this for initialization
         void Start()
         {
-            txtStar.text = PlayerPrefs.GetInt(kw.star) + string.Empty;
+            txtStar.text = PlayerPrefs.GetInt(GameConstants.star) + string.Empty;
             // Example: MaxLevel 25 opens on campaign (25-1)/12 = 2.
             mMapState = (PlayerPrefs.GetInt("MaxLevel")-1) / 12;
             changeCampagn();

@@ -14,7 +14,7 @@ namespace Game.Screen
 
         void Start()
         {
-            txtStar.text = PlayerPrefs.GetInt(kw.star) + string.Empty;
+            txtStar.text = PlayerPrefs.GetInt(GameConstants.star) + string.Empty;
         }
 
         void Update()
@@ -37,8 +37,8 @@ namespace Game.Screen
                 if (paid)
                 {
                     int stars = int.Parse(sku.Substring(sku.LastIndexOf('.') + 1)) * 100;
-                    PlayerPrefs.SetInt(kw.star, PlayerPrefs.GetInt(kw.star) + stars);
-                    txtStar.text = PlayerPrefs.GetInt(kw.star) + string.Empty;
+                    PlayerPrefs.SetInt(GameConstants.star, PlayerPrefs.GetInt(GameConstants.star) + stars);
+                    txtStar.text = PlayerPrefs.GetInt(GameConstants.star) + string.Empty;
                     AudioManager.Instance.PlayScore();
                 }
                 else

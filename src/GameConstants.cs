@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class kw {
+public class GameConstants {
 
 	public static string star = "Star";
 	public static string isFirst = "isFirst";
