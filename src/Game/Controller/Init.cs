@@ -17,7 +17,7 @@ namespace Game.Controller
         public Text txtStar;
         public AudioSource bgSound;
 
-        public static Init intances { get; set; }
+        public static Init Instance { get; set; }
 
         Vector2 mPreMouse;
         public Transform mPlayers;
@@ -25,7 +25,7 @@ namespace Game.Controller
 
         void Awake()
         {
-            intances = this;
+            Instance = this;
         }
 
         void setCheckWin()
