@@ -24,8 +24,7 @@ public class Death : MonoBehaviour {
         while (i > 0)
         {
             i -= Time.deltaTime * rate;
-            Color color;
-            color = this.transform.GetComponent<SpriteRenderer>().color;
+            Color color = this.transform.GetComponent<SpriteRenderer>().color;
             color.a = i;
             this.transform.GetComponent<SpriteRenderer>().color = color;
 

@@ -23,8 +23,8 @@ public class ImportMap : MonoBehaviour
 	void Awake () {
 		Instance = this;
 
-		Global.camY = Camera.main.GetComponent<Camera> ().orthographicSize;
-		Global.camX = Global.camY * Camera.main.GetComponent<Camera> ().aspect;
+		Global.camY = Camera.main.orthographicSize;
+		Global.camX = Global.camY * Camera.main.aspect;
 		// A map of 0 means none has been chosen yet, so the inspector value mMap is used.
 		if (Global.map == 0) {
 			Global.map = mMap; 

@@ -111,8 +111,7 @@ public class MainPlayer : MonoBehaviour
             // being able to drop them.
             if (Global.bombLimit > Global.bombCurrent)
             {
-                Vector2 p;
-                p = transform.position;
+                Vector2 p = transform.position;
                 // Snap to a cell centre on the half-unit grid. The cast truncates toward zero, so
                 // 2.3 gives 2.5 and -1.7 gives -1.5; an exact integer such as 2.0 has t equal to 0
                 // and goes to 1.5.

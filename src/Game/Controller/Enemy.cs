@@ -123,25 +123,25 @@ namespace Game.Controller
                 Vector2 pos = transform.position;
 
                 int posXInt = (int)pos.x;
-                float posXDiv = pos.x - (float)posXInt;
+                float posXDiv = pos.x - posXInt;
                 if (posXDiv > 0)
                 {
-                    pos.x = (float)posXInt + 0.5f;
+                    pos.x = posXInt + 0.5f;
                 }
                 else
                 {
-                    pos.x = (float)posXInt - 0.5f;
+                    pos.x = posXInt - 0.5f;
                 }
 
                 int posYInt = (int)pos.y;
-                float posYDiv = pos.y - (float)posYInt;
+                float posYDiv = pos.y - posYInt;
                 if (posYDiv > 0)
                 {
-                    pos.y = (float)posYInt + 0.5f;
+                    pos.y = posYInt + 0.5f;
                 }
                 else
                 {
-                    pos.y = (float)posYInt - 0.5f;
+                    pos.y = posYInt - 0.5f;
                 }
 
                 transform.position = pos;
@@ -534,25 +534,25 @@ namespace Game.Controller
                 Vector2 pos = transform.position;
 
                 int posXInt = (int)pos.x;
-                float posXDiv = pos.x - (float)posXInt;
+                float posXDiv = pos.x - posXInt;
                 if (posXDiv > 0)
                 {
-                    pos.x = (float)posXInt + 0.5f;
+                    pos.x = posXInt + 0.5f;
                 }
                 else
                 {
-                    pos.x = (float)posXInt - 0.5f;
+                    pos.x = posXInt - 0.5f;
                 }
 
                 int posYInt = (int)pos.y;
-                float posYDiv = pos.y - (float)posYInt;
+                float posYDiv = pos.y - posYInt;
                 if (posYDiv > 0)
                 {
-                    pos.y = (float)posYInt + 0.5f;
+                    pos.y = posYInt + 0.5f;
                 }
                 else
                 {
-                    pos.y = (float)posYInt - 0.5f;
+                    pos.y = posYInt - 0.5f;
                 }
 
                 // Skips the drop when the tile already holds a bomb, wall or brick, so bombs never
@@ -561,8 +561,7 @@ namespace Game.Controller
                      && !ValriroUtil.isHasPos(ObjectPoolerManager.Instance.WallPooler.PooledObjects, pos)
                      && !ValriroUtil.isHasPos(mBricks.GetComponentsInChildren<Transform>(), pos))
                 {
-                    GameObject go = null;
-                    go = (GameObject)Instantiate(Resources.Load<GameObject>("bomb"));
+                    GameObject go = (GameObject)Instantiate(Resources.Load<GameObject>("bomb"));
                     // The bomb comes from Resources, not the pool, and is set to disable itself.
                     go.GetComponent<Bomb>().autoDisable(true);
                     go.transform.position = pos;
@@ -579,25 +578,25 @@ namespace Game.Controller
             Vector2 pos = transform.position;
 
             int posXInt = (int)pos.x;
-            float posXDiv = pos.x - (float)posXInt;
+            float posXDiv = pos.x - posXInt;
             if (posXDiv > 0)
             {
-                pos.x = (float)posXInt + 0.5f;
+                pos.x = posXInt + 0.5f;
             }
             else
             {
-                pos.x = (float)posXInt - 0.5f;
+                pos.x = posXInt - 0.5f;
             }
 
             int posYInt = (int)pos.y;
-            float posYDiv = pos.y - (float)posYInt;
+            float posYDiv = pos.y - posYInt;
             if (posYDiv > 0)
             {
-                pos.y = (float)posYInt + 0.5f;
+                pos.y = posYInt + 0.5f;
             }
             else
             {
-                pos.y = (float)posYInt - 0.5f;
+                pos.y = posYInt - 0.5f;
             }
 
             transform.position = pos;
@@ -611,25 +610,25 @@ namespace Game.Controller
             Vector2 pos = transform.position;
 
             int posXInt = (int)pos.x;
-            float posXDiv = pos.x - (float)posXInt;
+            float posXDiv = pos.x - posXInt;
             if (posXDiv > 0)
             {
-                pos.x = (float)posXInt + 0.5f;
+                pos.x = posXInt + 0.5f;
             }
             else
             {
-                pos.x = (float)posXInt - 0.5f;
+                pos.x = posXInt - 0.5f;
             }
 
             int posYInt = (int)pos.y;
-            float posYDiv = pos.y - (float)posYInt;
+            float posYDiv = pos.y - posYInt;
             if (posYDiv > 0)
             {
-                pos.y = (float)posYInt + 0.5f;
+                pos.y = posYInt + 0.5f;
             }
             else
             {
-                pos.y = (float)posYInt - 0.5f;
+                pos.y = posYInt - 0.5f;
             }
 
             return pos;

@@ -97,8 +97,8 @@ namespace Game.Controller
 
         void FirstInit()
         {
-            Global.camY = Camera.main.GetComponent<Camera>().orthographicSize;
-            Global.camX = Global.camY * Camera.main.GetComponent<Camera>().aspect;
+            Global.camY = Camera.main.orthographicSize;
+            Global.camX = Global.camY * Camera.main.aspect;
 
             Application.targetFrameRate = 60;
 
@@ -113,24 +113,24 @@ namespace Game.Controller
             Global.curKill = 0;
 
 
-            Vector3 camPos = Camera.main.GetComponent<Camera>().transform.position;
+            Vector3 camPos = Camera.main.transform.position;
             // Puts the camera's left edge on the leftmost tile's outer edge, half a unit left of
             // its centre.
             camPos.x = Global.BottomBG.x + (Global.camX - .5f);
-            Camera.main.GetComponent<Camera>().transform.position = camPos;
+            Camera.main.transform.position = camPos;
 
             Global.statePlayer = 0;
 
             switch (Global.mMapState)
             {
                 case 1:
-                    Camera.main.GetComponent<Camera>().backgroundColor = new Color(0.82f, 0.95f, 0.96f);
+                    Camera.main.backgroundColor = new Color(0.82f, 0.95f, 0.96f);
                     break;
                 case 2:
-                    Camera.main.GetComponent<Camera>().backgroundColor = new Color(0.96f, 0.82f, 0.96f);
+                    Camera.main.backgroundColor = new Color(0.96f, 0.82f, 0.96f);
                     break;
                 case 3:
-                    Camera.main.GetComponent<Camera>().backgroundColor = new Color(0.8f, 0.8f, 0.8f);
+                    Camera.main.backgroundColor = new Color(0.8f, 0.8f, 0.8f);
                     break;
             }
         }

@@ -30,8 +30,7 @@ namespace Game.Controller
         /// </summary>
         void initBonus()
         {
-            List<int> ints = new List<int>();
-            ints = GetRandoms(Global.UpgradeState.Length);
+            List<int> ints = GetRandoms(Global.UpgradeState.Length);
 
             for (int i = 0; i < ObjectPoolerManager.Instance.BrickPooler.PooledObjects.Count; i++)
             {

@@ -27,8 +27,8 @@ namespace Game.Screen
             Global.sRegionName = "...";
             // Half-height and half-width of the camera view in world units, computed once for
             // other scenes to use.
-            Global.camY = Camera.main.GetComponent<Camera>().orthographicSize;
-            Global.camX = Global.camY * Camera.main.GetComponent<Camera>().aspect;
+            Global.camY = Camera.main.orthographicSize;
+            Global.camX = Global.camY * Camera.main.aspect;
             Ads.showBanner();
         }
 

@@ -40,7 +40,7 @@ namespace Game.Screen
         public void clickPlay(int level)
         {
             // level is 1-based within the campaign; the global map index is level + campaign*12.
-            int oldstate = PlayerPrefs.GetInt("Map" + (level + mMapState * 12) + string.Empty);
+            int oldstate = PlayerPrefs.GetInt("Map" + (level + mMapState * 12));
             // Playable only if it already has stars or is the current unlocked level; other taps
             // do nothing.
             if (oldstate != 0 || PlayerPrefs.GetInt("MaxLevel") == (level + mMapState * 12))
