@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 22 to 25 and the online error paths, on the Photon stand-in.</summary>
+/// <summary>The online lobby, room and match, and their error paths, on the Photon stand-in.</summary>
 public class OnlineTests : GameTest
 {
 	/// <summary>Home, Online: the room list once the lobby answers.</summary>

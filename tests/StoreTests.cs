@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 26: the Store screen and the billing stand-in.</summary>
+/// <summary>The Store screen and the billing stand-in.</summary>
 public class StoreTests : GameTest
 {
 	[Fact]
