@@ -47,13 +47,13 @@ public class ImportMap : MonoBehaviour
 			GameObject tmpTree = ObjectPoolerManager.Instance.TreePooler.GetPooledObject ();
 			tmpTree.SetActive (true);
 
-			tmpTree.transform.position = new Vector3 (float.Parse (item.Attribute ("X").Value, CultureInfo.InvariantCulture), float.Parse (item.Attribute ("Y").Value, CultureInfo.InvariantCulture), 0);
+			tmpTree.transform.position = new Vector3 (readFloat (item, "X"), readFloat (item, "Y"), 0);
 		}
 		treeItiems = eMap.Element ("Walls").Elements ("Wall");
 		foreach (XElement item in treeItiems) {
 			GameObject tmpWall = ObjectPoolerManager.Instance.WallPooler.GetPooledObject ();
 			tmpWall.SetActive (true);
-			tmpWall.transform.position = new Vector3 (float.Parse (item.Attribute ("X").Value, CultureInfo.InvariantCulture), float.Parse (item.Attribute ("Y").Value, CultureInfo.InvariantCulture), 0);
+			tmpWall.transform.position = new Vector3 (readFloat (item, "X"), readFloat (item, "Y"), 0);
 		}
 		// These element sequences are only stored here and are read again later by initBricks,
 		// initEnemies and initPlayer.
@@ -61,9 +61,9 @@ public class ImportMap : MonoBehaviour
 		enemyItiems = eMap.Element ("Enemys").Elements ("Enemy");
 		playerItiems = eMap.Element ("Players").Elements ("Player");
 		var lTotal = eMap.Element ("Total");
-		Global.totalTime = float.Parse (lTotal.Attribute ("totalTime").Value, CultureInfo.InvariantCulture);
-		Global.TopBG = new Vector2(float.Parse (lTotal.Attribute ("TopBGX").Value, CultureInfo.InvariantCulture), float.Parse (lTotal.Attribute ("TopBGY").Value, CultureInfo.InvariantCulture));
-		Global.BottomBG = new Vector2(float.Parse (lTotal.Attribute ("BottomBGX").Value, CultureInfo.InvariantCulture), float.Parse (lTotal.Attribute ("BottomBGY").Value, CultureInfo.InvariantCulture));
+		Global.totalTime = readFloat (lTotal, "totalTime");
+		Global.TopBG = new Vector2(readFloat (lTotal, "TopBGX"), readFloat (lTotal, "TopBGY"));
+		Global.BottomBG = new Vector2(readFloat (lTotal, "BottomBGX"), readFloat (lTotal, "BottomBGY"));
 		// A comma-separated list of integers, so "1,0,2" gives {1, 0, 2}; any entry that is not an
 		// integer throws.
 		string[] lTmp = lTotal.Attribute ("UpgradeState").Value.Split (',');
@@ -74,11 +74,16 @@ public class ImportMap : MonoBehaviour
 		// Offline, the single spawn point comes from Total. Online, initPlayer fills the list from
 		// the Player elements instead.
 		if (Global.mIsOffLine) {
-			Global.mPlayerPos.Add (new Vector2 (float.Parse (lTotal.Attribute ("PlayerX").Value, CultureInfo.InvariantCulture), float.Parse (lTotal.Attribute ("PlayerY").Value, CultureInfo.InvariantCulture)));
+			Global.mPlayerPos.Add (new Vector2 (readFloat (lTotal, "PlayerX"), readFloat (lTotal, "PlayerY")));
 		}
 
 		// This must come after mPlayerPos is filled, because the offline branch reads index 0.
 		initPlayer ();
+	}
+	// Map numbers are written with a dot, so they are read the same in any locale.
+	float readFloat(XElement item, string name)
+	{
+		return float.Parse (item.Attribute (name).Value, CultureInfo.InvariantCulture);
 	}
 	public void initBricks()
 	{
@@ -91,7 +96,7 @@ public class ImportMap : MonoBehaviour
 				tmpBrick =  ObjectPoolerManager.Instance.BrickPooler.GetPooledObject ();
 			}
 			tmpBrick.SetActive (true);
-			tmpBrick.transform.position = new Vector3 (float.Parse (item.Attribute ("X").Value, CultureInfo.InvariantCulture), float.Parse (item.Attribute ("Y").Value, CultureInfo.InvariantCulture), 0);
+			tmpBrick.transform.position = new Vector3 (readFloat (item, "X"), readFloat (item, "Y"), 0);
 
 
 		}
@@ -111,7 +116,7 @@ public class ImportMap : MonoBehaviour
 			foreach (XElement item in playerItiems) {
 				// Online, the list is still empty here, so spawn indexes follow the order of the
 				// Player elements.
-				Global.mPlayerPos.Add (new Vector2 (float.Parse (item.Attribute ("X").Value, CultureInfo.InvariantCulture), float.Parse (item.Attribute ("Y").Value, CultureInfo.InvariantCulture)));
+				Global.mPlayerPos.Add (new Vector2 (readFloat (item, "X"), readFloat (item, "Y")));
 			}
 		}
 	}
@@ -121,7 +126,7 @@ public class ImportMap : MonoBehaviour
 			GameObject tmp  = ObjectPoolerManager.Instance.EnemyPooler.GetPooledObject();
 			tmp.SetActive (true);
 
-			tmp.transform.position = new Vector3 (float.Parse (item.Attribute ("X").Value, CultureInfo.InvariantCulture), float.Parse (item.Attribute ("Y").Value, CultureInfo.InvariantCulture), 0);
+			tmp.transform.position = new Vector3 (readFloat (item, "X"), readFloat (item, "Y"), 0);
 			tmp.GetComponent<Enemy> ().mState = int.Parse (item.Attribute ("State").Value);
 		}
 		// Both counters start equal; Count() walks the elements again.
